@@ -1,5 +1,6 @@
 // Shared by the tests: they run one at a time, since the engine stand-in is one static world.
-using System.Collections.Generic;
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -20,5 +21,21 @@ static class Frames
 		Host.Load("Empty");
 		Time.timeScale = 1;
 		Input.SetHeld(new string[0]);
+	}
+
+	public static string Home;
+
+	// Loads one of the example's scenes, with a new home folder (and its Documents) for the INI file.
+	public static void Scene(string name)
+	{
+		Home = Directory.CreateTempSubdirectory().FullName;
+		Directory.CreateDirectory(Path.Combine(Home, "Documents"));
+		Environment.SetEnvironmentVariable("HOME", Home);
+		Empty();
+		Host.quit = false;
+		Title.beforeConfigFlag = false;
+		UnityEngine.Random.InitState(1);
+		Scenes.Register();
+		Host.Load(name);
 	}
 }
