@@ -89,7 +89,7 @@ public class Title : MonoBehaviour {
 		StringBuilder stbu = new StringBuilder();
 		// Capacity is passed as the buffer size, so longer values are cut to fit.
 		stbu.Capacity = 256;
-		string INIFilePath = Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/exampledev";
+		string INIFilePath = Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/evmera";
 
 		if ( ! System.IO.Directory.Exists(INIFilePath) ) {
 			System.IO.Directory.CreateDirectory(INIFilePath);
