@@ -31,7 +31,7 @@ namespace DG.Tweening
 		{
 			if (target == null) return false;
 			if (delay > 0 && (delay -= dt) > 0) return true;
-			if (apply == null) { apply = begin(); dt = Math.Max(-delay, 0); }
+			if (apply == null) { apply = begin(); if (delay < 0) dt = -delay; }
 			elapsed += dt;
 			if (elapsed < duration) { apply(Eased(elapsed / duration)); return true; }
 			apply(1);

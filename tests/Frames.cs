@@ -38,4 +38,16 @@ static class Frames
 		Scenes.Register();
 		Host.Load(name);
 	}
+
+	// From Title to Config, where BGM is set to 0.25 and SE to 0.5 and saved with Exit.
+	public static void SaveVolumesOnConfig()
+	{
+		Scene("Title");
+		Run(1);
+		Program.Run("click Config");
+		Run(1);
+		Program.Run("slide BGM 0.25");
+		Program.Run("slide SE 0.5");
+		Program.Run("click Exit");
+	}
 }

@@ -15,13 +15,7 @@ public class IniTests
 	[Fact]
 	public void VolumesSavedOnConfigAreTheVolumesAtTheNextStart()
 	{
-		Frames.Scene("Title");
-		Frames.Run(1);
-		Program.Run("click Config");
-		Frames.Run(1);
-		Program.Run("slide BGM 0.25");
-		Program.Run("slide SE 0.5");
-		Program.Run("click Exit");
+		Frames.SaveVolumesOnConfig();
 		Restart();
 		Assert.Equal((0.25f, 0.5f), (Player.bgmVolume, Player.seVolume));
 		Program.Run("click Config");
