@@ -149,8 +149,8 @@ public class EnemyBase : UnityEngine.MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// A boss is marked dying and handed to Player.KillBoss, so further hits and repeat scoring are
-	/// ignored; a normal enemy plays its explosion and is removed at once.
+	/// The enemy is marked dying, so further hits and repeat scoring are ignored; a boss is handed
+	/// to Player.KillBoss, a normal enemy plays its explosion and is removed.
 	/// </summary>
 	public virtual void Death()
 	{
@@ -159,9 +159,9 @@ public class EnemyBase : UnityEngine.MonoBehaviour {
 			return;
 		}
 		Player.score += score;
+		dying = true;
 		if (isBoss)
 		{
-			dying = true;
 			Player.KillBoss(gameObject);
 		}else{
 			Player.instance.PlaySE(8);
