@@ -98,17 +98,19 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void GroundTargetsScrollInFireAndTheSightLeadsADiveOntoThem()
+	public void GroundTargetsScrollInReleaseEnemiesAndTheSightLeadsADiveOntoThem()
 	{
 		var player = Play();
 		Frames.Run(180);
 		Assert.Equal(1, player.difficulty);
-		for (int i = 0; i < 900 && !player.sightScreen.activeSelf; i++) Frames.Run(1);
+		bool Released() => Live<EnemyBase>().Any(e => e is FlyKyoukotsu || e is FlyArei || e is FlyKarakasa);
+		for (int i = 0; i < 1200 && !Released(); i++) Frames.Run(1);
+		Assert.True(Released());
+		Assert.True(player.sightScreen.activeSelf);
 		var target = GameObject.FindGameObjectsWithTag("Spawn").OrderBy(g => (g.transform.position - player.transform.position).sqrMagnitude).First();
+		Frames.Run(15);
 		Player.PositionToZ0(target.transform.position, out var onPlane);
 		Assert.True((onPlane - player.sightScreen.transform.position).magnitude < 0.1f);
-		Frames.Run(120);
-		Assert.Contains(player.enBulletPool, b => b.activeInHierarchy);
 		int score = Player.score;
 		player.transform.position = player.sightScreen.transform.position;
 		Frames.Run(30);
