@@ -82,7 +82,7 @@ public class GameTests
 	public void Fire3LaserDrainsPowerTurnsAndHitsThenStopsAtZeroUntilReleased()
 	{
 		Frames.Scene("Game");
-		Frames.Run(120);
+		Frames.Run(119);
 		float power = Player.power;
 		Frames.Run(4, "Fire3", "RightArrow");
 		var laser = Tagged("Laser").Single();

@@ -9,7 +9,6 @@ public class IniTests
 	{
 		(Player.bgmVolume, Player.seVolume, Player.hiscore, Title.beforeConfigFlag) = (1, 1, 0, false);
 		Host.Load("Title");
-		Frames.Run(1);
 	}
 
 	[Fact]

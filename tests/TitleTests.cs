@@ -15,8 +15,8 @@ public class TitleTests
 	[Fact]
 	public void StartReadsTheIniWithDefaultsShowsTheHiScoreAndSelectsPlay()
 	{
-		Frames.Scene("Title");
 		(Player.bgmVolume, Player.seVolume, Player.hiscore) = (0.5f, 0.5f, 99);
+		Frames.Scene("Title");
 		Frames.Run(1);
 		Assert.Equal(("Title | HiScore: 00000000", 1f, 1f), (Program.State(), Player.bgmVolume, Player.seVolume));
 		File.WriteAllText(Ini, "[ShinobuChan]\nBGM=0.25\nHISCORE=1234\n");
@@ -24,6 +24,14 @@ public class TitleTests
 		Frames.Run(1);
 		Assert.Equal(("Title | HiScore: 00001234", 0.25f, 1f), (Program.State(), Player.bgmVolume, Player.seVolume));
 		Assert.Equal("Play", EventSystem.current.currentSelectedGameObject.name);
+		// Text that does not parse stops Start before the score is shown; the error is logged and the frames go on.
+		File.WriteAllText(Ini, "[ShinobuChan]\nBGM=loud\n");
+		var (stderr, log) = (Console.Error, new StringWriter());
+		Console.SetError(log);
+		Host.Load("Title");
+		Frames.Run(1);
+		Console.SetError(stderr);
+		Assert.Equal(("Title | HiScore: ", true), (Program.State(), log.ToString().Contains("FormatException")));
 	}
 
 	[Fact]
@@ -61,6 +69,7 @@ public class TitleTests
 		Assert.Equal("Title", Host.scene);
 		Frames.Run(3); // 61 frames in all: sixty steps of 1/60 s add up to just under 1 s
 		Assert.Equal("Game", Host.scene);
+		Assert.DoesNotContain("GAME OVER", Program.State());
 	}
 
 	[Fact]
@@ -105,7 +114,7 @@ public class TitleTests
 	public void ExitWritesVolumesToTheIniAndTitleKeepsThemWithoutReading()
 	{
 		Frames.SaveVolumesOnConfig();
-		Assert.Equal(("Title", "[ShinobuChan]\nBGM=0.25\nSE=0.5\n"), (Host.scene, File.ReadAllText(Ini)));
+		Assert.Equal(("Title | HiScore: 00000000", "[ShinobuChan]\nBGM=0.25\nSE=0.5\n"), (Program.State(), File.ReadAllText(Ini)));
 		File.Delete(Ini);
 		Frames.Run(1);
 		Assert.Equal((0.25f, 0.5f, false), (Player.bgmVolume, Player.seVolume, Title.beforeConfigFlag));
