@@ -1,7 +1,6 @@
 /*
  * Launched upward at a random speed, it spins two turns a second while its own gravity of 25
- * units/s² pulls it back, peaking after about 0.48 to 0.64 s. It never calls UpdateJob, so bomb
- * ticks and screen-out removal don't apply.
+ * units/s² pulls it back, peaking after about 0.48 to 0.64 s.
  */
 using DG.Tweening;
 
@@ -29,5 +28,6 @@ public class FlyArei : EnemyBase
 		UnityEngine.Vector2 v = rb2d.velocity;
 		v.y -= 25.0f * UnityEngine.Time.deltaTime;
 		rb2d.velocity = v;
+		UpdateJob();
 	}
 }

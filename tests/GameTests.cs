@@ -109,15 +109,16 @@ public class GameTests
 		Frames.Run(1, "F2");
 		RunUntil(() => Tagged("Spawn").Any(OnScreen) && Tagged("ebullet").Any());
 		Player.instance.PopFlyEnemy(6); // a wall of 32 hp
+		Player.instance.PopEnemyAt(Vector3.zero, 1); // a FlyArei of 6 hp, as a ground target releases it
 		Frames.Run(1);
-		var wall = Host.Scene<FlyNurikabe>().Single();
+		var (wall, arei) = (Host.Scene<FlyNurikabe>().Single(), Host.Scene<FlyArei>().Last());
 		Frames.Run(1, "Fire4");
-		Assert.Equal((2, 2.5f, 31), (Player.scroll, Player.invincibleTime, wall.hp));
+		Assert.Equal((2, 2.5f, 31, 5), (Player.scroll, Player.invincibleTime, wall.hp, arei.hp));
 		Assert.DoesNotContain(Tagged("Spawn"), OnScreen);
 		Frames.Run(1);
 		Assert.Empty(Tagged("ebullet"));
 		Frames.Run(9);
-		Assert.Equal(30, wall.hp);
+		Assert.Equal((30, 4), (wall.hp, arei.hp));
 		for (int i = 0; i < 3; i++) { RunUntil(() => !Player.instance.isBomber); Frames.Run(1, "Fire4"); }
 		Assert.Equal((0, false), (Player.scroll, Player.instance.isBomber));
 	}

@@ -77,12 +77,13 @@ public class WorldTests
 	{
 		var player = Play();
 		player.PopFlyEnemy(6);
+		player.PopEnemyAt(Vector3.zero, 1); // a FlyArei, thrown up on screen, falls off it
 		int count = Player.enemyNum;
 		Frames.Run(5);
-		var wall = Live<FlyNurikabe>().Single();
+		var (wall, arei) = (Live<FlyNurikabe>().Single(), Live<FlyArei>().Single());
 		Assert.True(Player.CheckScreenOut(wall.transform.position));
 		Frames.Run(180);
-		Assert.False(wall == null);
+		Assert.Equal((false, true), (wall == null, arei == null));
 		Frames.Run(60);
 		Assert.True(wall == null);
 	}
