@@ -88,12 +88,8 @@ namespace DG.Tweening
 			{
 				Quaternion s = t.rotation, e = Quaternion.Euler(to);
 				float sign = s.x * e.x + s.y * e.y + s.z * e.z + s.w * e.w < 0 ? -1 : 1;
-				return k =>
-				{
-					var q = new Quaternion(L(s.x, e.x * sign, k), L(s.y, e.y * sign, k), L(s.z, e.z * sign, k), L(s.w, e.w * sign, k));
-					float n = MathF.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-					t.rotation = k == 1 ? e : new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
-				};
+				return k => t.rotation = k == 1 ? e
+					: Quaternion.Normalize(new Quaternion(L(s.x, e.x * sign, k), L(s.y, e.y * sign, k), L(s.z, e.z * sign, k), L(s.w, e.w * sign, k)));
 			});
 
 		public static Tween DOScale(this Transform t, float to, float duration) =>

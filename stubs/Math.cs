@@ -69,7 +69,11 @@ namespace UnityEngine
 			float d = Vector3.Dot(a, b);
 			if (d < -0.99999f)
 				return AngleAxis(180, Vector3.Cross(a, MathF.Abs(a.x) < 0.9f ? Vector3.right : Vector3.up));
-			var q = new Quaternion(c.x, c.y, c.z, 1 + d);
+			return Normalize(new Quaternion(c.x, c.y, c.z, 1 + d));
+		}
+
+		internal static Quaternion Normalize(Quaternion q)
+		{
 			float n = MathF.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
 			return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
 		}

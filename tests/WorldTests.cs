@@ -78,7 +78,6 @@ public class WorldTests
 		var player = Play();
 		player.PopFlyEnemy(6);
 		player.PopEnemyAt(Vector3.zero, 1); // a FlyArei, thrown up on screen, falls off it
-		int count = Player.enemyNum;
 		Frames.Run(5);
 		var (wall, arei) = (Live<FlyNurikabe>().Single(), Live<FlyArei>().Single());
 		Assert.True(Player.CheckScreenOut(wall.transform.position));
