@@ -116,7 +116,7 @@ public class EnemyBase : UnityEngine.MonoBehaviour {
 	}
 	private void OnTriggerStay2D(UnityEngine.Collider2D collision)
 	{
-		if (dying)
+		if (dying || isNotReady)
 			return;
 		if(!isInvinsible)
 		{

@@ -43,7 +43,7 @@ public class FlyKumo : EnemyBase
 	private void Update()
 	{
 		this.stopTimer -= Time.deltaTime;
-		if (this.tx < 0f)
+		if (this.tx == -1f)
 		{
 			this.tx = UnityEngine.Random.Range(-11.8f, 11.8f);
 			this.ty = UnityEngine.Random.Range(-8.8f, 8.8f);

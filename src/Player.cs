@@ -272,7 +272,7 @@ public partial class Player : MonoBehaviour
                 transform.rotation = Quaternion.Euler(rotX, rotY, 0);
 
                 if (laserObject){
-                    power -= (2.5f - level);
+                    power -= Time.deltaTime * (150 - level * 60);
                     if (power <= 0)
                     {
                         laserOffFlag = true;
@@ -355,8 +355,10 @@ public partial class Player : MonoBehaviour
         sl.y -= 2.0f;
         org.y -= 4;
 
+        GameObject target = sightLockTo;
         transform.DOMove(sl, 0.4f).OnComplete(()=>{
-            var sp = sightLockTo.GetComponent<SpawnBase>();
+            if (!target) return;
+            var sp = target.GetComponent<SpawnBase>();
             sp.Death();
         });
 
@@ -495,8 +497,8 @@ public partial class Player : MonoBehaviour
         mat.DOColor(new Color(2, 2, 2), 0.25f).SetDelay(1.25f);
         mat.DOColor(new Color(0.5f, 0.5f, 0.5f), 0.25f).SetDelay(1.5f);
         mat.DOColor(new Color(2, 2, 2), 0.25f).SetDelay(1.75f);
-        mat.DOColor(new Color(0.5f, 0.5f, 0.5f), 0.25f).SetDelay(1.5f);
-        mat.DOColor(new Color(1, 1, 1), 0.25f).SetDelay(2.0f);
+        mat.DOColor(new Color(0.5f, 0.5f, 0.5f), 0.25f).SetDelay(2.0f);
+        mat.DOColor(new Color(1, 1, 1), 0.25f).SetDelay(2.25f);
     }
 
     public void Death() {

@@ -97,14 +97,14 @@ public class Title : MonoBehaviour {
 
 		INIFilePath += "/shinobu.ini";
 
-		// Missing keys fall back to 1.0, 1.0 and 0. Text that does not parse makes Parse throw,
-		// which stops Start before the score is shown.
-		GetPrivateProfileString( "ShinobuChan", "BGM", "1.0", stbu, stbu.Capacity, INIFilePath);
+		// Missing keys fall back to 1, 1 and 0, which parse whatever the decimal separator. Text
+		// that does not parse makes Parse throw, which stops Start before the score is shown.
+		GetPrivateProfileString( "ShinobuChan", "BGM", "1", stbu, stbu.Capacity, INIFilePath);
 		Player.bgmVolume = float.Parse(stbu.ToString());
 
 		stbu = new StringBuilder();
 		stbu.Capacity = 256;
-		GetPrivateProfileString( "ShinobuChan", "SE", "1.0", stbu, stbu.Capacity, INIFilePath);
+		GetPrivateProfileString( "ShinobuChan", "SE", "1", stbu, stbu.Capacity, INIFilePath);
 		Player.seVolume = float.Parse(stbu.ToString());
 
 		stbu = new StringBuilder();

@@ -100,6 +100,9 @@ public class GameTests
 		Frames.Run(1);
 		Frames.Run(1, "Fire3");
 		Assert.Single(Tagged("Laser"));
+		power = Player.power;
+		for (int i = 0; i < 8; i++) { Input.SetHeld(new[] { "Fire3" }); Host.Step(1 / 120f); }
+		Assert.Equal(power - 10, Player.power, 3); // the same drain per second at 120 frames a second
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -32,6 +33,13 @@ public class TitleTests
 		Frames.Run(1);
 		Console.SetError(stderr);
 		Assert.Equal(("Title | HiScore: ", true), (Program.State(), log.ToString().Contains("FormatException")));
+		// With no file, the defaults parse where the decimal separator is a comma.
+		File.Delete(Ini);
+		var culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+		Host.Load("Title");
+		CultureInfo.CurrentCulture = culture;
+		Assert.Equal(("Title | HiScore: 00000000", 1f, 1f), (Program.State(), Player.bgmVolume, Player.seVolume));
 	}
 
 	[Fact]

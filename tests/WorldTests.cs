@@ -34,6 +34,24 @@ public class WorldTests
 		Assert.Equal(player.flyEnemies.Select(f => f.GetComponent<EnemyBase>().GetType()), enemies.Select(e => e.GetType()));
 		Assert.All(enemies.Zip(start), p => Assert.NotEqual(p.Second, p.First.transform.position));
 		Assert.Contains(player.enBulletPool, b => b.activeInHierarchy);
+		// A FlyKumo flies to points all over the screen, firing once as it sets off for each.
+		player.isBoss = true; // no map pieces, no timed enemies
+		foreach (var e in Live<EnemyBase>()) Object.Destroy(e.gameObject);
+		foreach (var g in GameObject.FindGameObjectsWithTag("Spawn")) Object.Destroy(g);
+		player.PopFlyEnemy(5);
+		Frames.Run(1);
+		var kumo = Live<FlyKumo>().Single();
+		int shots = 0;
+		float left = 13;
+		for (int i = 0; i < 600; i++)
+		{
+			var active = player.enBulletPool.Where(b => b.activeSelf).ToArray();
+			Frames.Run(1);
+			shots += player.enBulletPool.Count(b => b.activeSelf && !active.Contains(b));
+			left = System.Math.Min(left, kumo.transform.position.x);
+		}
+		Assert.InRange(shots, 2, 6);
+		Assert.True(left < -2);
 	}
 
 	[Fact]
@@ -70,6 +88,16 @@ public class WorldTests
 		Alone(600, "Fire1");
 		Assert.True(wall == null);
 		Assert.Equal(hp - 1 + 50, Player.score - score);
+		// An EnemyE0 takes no laser damage while it moves into place, then dies in the beam.
+		Frames.Run(180);
+		Frames.Run(1, "Fire3");
+		player.PopFlyEnemy(7);
+		Frames.Run(1, "Fire3");
+		var e0 = Live<EnemyE0>().Single();
+		Frames.Run(11, "Fire3");
+		Assert.Equal((false, true), (e0 == null, e0.isNotReady));
+		Frames.Run(10, "Fire3");
+		Assert.True(e0 == null);
 	}
 
 	[Fact]
@@ -116,6 +144,17 @@ public class WorldTests
 		Frames.Run(30);
 		Assert.True(target == null);
 		Assert.True(Player.score > score);
+		// A bomb in the next dive clears the lock and kills the target itself; the dive still ends.
+		bool Locked() => GameObject.FindGameObjectsWithTag("Spawn").Any(g => !Player.CheckScreenOut(g.transform.position)
+			&& Player.PositionToZ0(g.transform.position, out var p) && (p - player.sightScreen.transform.position).magnitude < 0.1f);
+		for (int i = 0; i < 2400 && (player.isAttack || !Locked()); i++) Frames.Run(1);
+		Frames.Run(15); // the lock, cleared as the last dive ended, is taken again
+		player.transform.position = player.sightScreen.transform.position;
+		Frames.Run(1);
+		Assert.True(player.isAttack);
+		Frames.Run(1, "Fire4");
+		Frames.Run(60);
+		Assert.Equal((false, 2), (player.isAttack, Player.scroll));
 	}
 
 	[Fact]
