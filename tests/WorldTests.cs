@@ -137,16 +137,15 @@ public class WorldTests
 		Assert.True(player.sightScreen.activeSelf);
 		var target = GameObject.FindGameObjectsWithTag("Spawn").OrderBy(g => (g.transform.position - player.transform.position).sqrMagnitude).First();
 		Frames.Run(15);
-		Player.PositionToZ0(target.transform.position, out var onPlane);
-		Assert.True((onPlane - player.sightScreen.transform.position).magnitude < 0.1f);
+		bool Sighted(GameObject g) => Player.PositionToZ0(g.transform.position, out var onPlane) && (onPlane - player.sightScreen.transform.position).magnitude < 0.1f;
+		Assert.True(Sighted(target));
 		int score = Player.score;
 		player.transform.position = player.sightScreen.transform.position;
 		Frames.Run(30);
 		Assert.True(target == null);
 		Assert.True(Player.score > score);
 		// A bomb in the next dive clears the lock and kills the target itself; the dive still ends.
-		bool Locked() => GameObject.FindGameObjectsWithTag("Spawn").Any(g => !Player.CheckScreenOut(g.transform.position)
-			&& Player.PositionToZ0(g.transform.position, out var p) && (p - player.sightScreen.transform.position).magnitude < 0.1f);
+		bool Locked() => GameObject.FindGameObjectsWithTag("Spawn").Any(g => !Player.CheckScreenOut(g.transform.position) && Sighted(g));
 		for (int i = 0; i < 2400 && (player.isAttack || !Locked()); i++) Frames.Run(1);
 		Frames.Run(15); // the lock, cleared as the last dive ended, is taken again
 		player.transform.position = player.sightScreen.transform.position;
