@@ -22,6 +22,6 @@ public class EnemyE0 : EnemyBase
 
 		UpdateJob();
 
-		GetComponent<UnityEngine.Rigidbody2D>().velocity = (UnityEngine.Vector2)(Player.instance.transform.position - transform.position).normalized * 8f;
+		GetComponent<UnityEngine.Rigidbody2D>().velocity = (Player.instance.transform.position - transform.position).normalized * 8f;
 	}
 }

@@ -16,9 +16,8 @@ public class FlySara : EnemyBase
 
 	private void Update()
 	{
-		float num = (Player.instance.transform.position.x - this.transform.position.x) * Time.deltaTime * 2f;
-		float x = this.rb2d.velocity.x;
-		this.rb2d.velocity = new Vector2(x + num, -12f);
+		float steer = (Player.instance.transform.position.x - this.transform.position.x) * Time.deltaTime * 2f;
+		this.rb2d.velocity = new Vector2(this.rb2d.velocity.x + steer, -12f);
 		base.UpdateJob();
 	}
 }

@@ -59,6 +59,6 @@ public class GameScreen : MonoBehaviour
 			this.scrollText.text = string.Format("{0,2:D2}", Player.scroll);
 			this.beforescroll = Player.scroll;
 		}
-		this.powerSlider.value = (float)Player.power / 100f;
+		this.powerSlider.value = Player.power / 100f;
 	}
 }

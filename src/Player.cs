@@ -211,12 +211,10 @@ public partial class Player : MonoBehaviour
 
             isPauseMode = !isPauseMode;
             if (isPauseMode){
-                var as_ = GetComponent<AudioSource>();
-                as_.Pause();
+                GetComponent<AudioSource>().Pause();
                 Time.timeScale = 0;
             } else {
-                var as_ = GetComponent<AudioSource>();
-                as_.Play();
+                GetComponent<AudioSource>().Play();
                 Time.timeScale = 1;
             }
         }
@@ -298,7 +296,7 @@ public partial class Player : MonoBehaviour
                         return;
                     }
                 }
-                Vector2 position = (Vector2)transform.position;
+                Vector2 position = transform.position;
                 position.x = Mathf.Clamp(position.x + vx * speed * Time.deltaTime, -sceneWidth, sceneWidth);
                 position.y = Mathf.Clamp(position.y + vy * speed * Time.deltaTime, -sceneHeight, sceneHeight);
                 transform.position = position;
@@ -547,9 +545,8 @@ public partial class Player : MonoBehaviour
             GetComponent<AudioSource>().DOFade(0, 0.5f);
             if (hiscore < score){
                 hiscore = score;
-                string SpesialFolderName = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-                string settingUpFileName = SpesialFolderName + "/evmera/shinobu.ini";
-                WritePrivateProfileString("ShinobuChan", "HISCORE", hiscore.ToString(), settingUpFileName);
+                string iniFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/evmera/shinobu.ini";
+                WritePrivateProfileString("ShinobuChan", "HISCORE", hiscore.ToString(), iniFilePath);
             }
         } else {
             Birth();
@@ -696,7 +693,7 @@ public partial class Player : MonoBehaviour
         }
 
         if (sightLockTo != null && !CheckScreenOut(sightLockTo.transform.position)){
-            Vector3 scp = new Vector3();
+            Vector3 scp;
             if (PositionToZ0(sightLockTo.transform.position, out scp)){
                 sightScreen.transform.position = scp;
                 if (!sightScreen.activeInHierarchy){
@@ -783,9 +780,8 @@ public partial class Player : MonoBehaviour
         GetComponent<AudioSource>().DOFade(0, 0.5f);
         if (hiscore < score){
             hiscore = score;
-            string SpesialFolderName = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-            string settingUpFileName = SpesialFolderName + "/evmera/shinobu.ini";
-            WritePrivateProfileString("ShinobuChan", "HISCORE", hiscore.ToString(), settingUpFileName);
+            string iniFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/evmera/shinobu.ini";
+            WritePrivateProfileString("ShinobuChan", "HISCORE", hiscore.ToString(), iniFilePath);
         }
     }
 
