@@ -44,7 +44,7 @@ public class BossKasya : EnemyBase
         for (int i = 0; i < NUM; i++)
         {
             r[i] = 3.0f;
-            t[i] = 360.0f * i / 12.0f;
+            t[i] = 360.0f * i / NUM;
             opt[i] = Instantiate(onibi_pfb, Vector3.zero, Quaternion.identity,transform);
             opt[i].SetActive(true);
         }
@@ -71,7 +71,7 @@ public class BossKasya : EnemyBase
         for (int i = 0; i < NUM; i++)
         {
             float rad = Mathf.Deg2Rad * t[i];
-            opt[i].transform.localPosition = new Vector3(Mathf.Cos(rad) * r[i], Mathf.Sin(rad) * r[i], Mathf.Sin(atm * Mathf.Deg2Rad * 180 + i * 720 / 12) * 0.5f);
+            opt[i].transform.localPosition = new Vector3(Mathf.Cos(rad) * r[i], Mathf.Sin(rad) * r[i], Mathf.Sin(atm * Mathf.Deg2Rad * 180 + i * 720 / NUM) * 0.5f);
         }
     }
 
@@ -183,7 +183,7 @@ public class BossKasya : EnemyBase
                     for (int i = 0; i < NUM; i++)
                     {
                         r[i] = 0.0f;
-                        t[i] = 360.0f * i / 12.0f;
+                        t[i] = 360.0f * i / NUM;
                     }
                 }
                 else

@@ -41,7 +41,7 @@ public class GameScreen : MonoBehaviour
 				{
 					Player.left = 99;
 				}
-				Player.nextExtend += 5000;
+				Player.nextExtend += Player.extendInterval;
 			}
 		}
 		if (this.beforelevel != Player.level)

@@ -476,7 +476,7 @@ public partial class Player : MonoBehaviour
         powerupTime = powerupInterval;
         transform.position = new Vector3(0,-11,0);
         transform.rotation = Quaternion.Euler(0,180,0);
-        transform.DOMoveY(-5.0f,0.5f).SetEase(Ease.OutCirc);
+        transform.DOMoveY(startY,0.5f).SetEase(Ease.OutCirc);
         transform.DORotate(new Vector3(0,0,0),0.5f,RotateMode.Fast).SetEase(Ease.InCirc);
         InvincibleEffect();
         yield return new WaitForSeconds(.5f);
@@ -640,7 +640,7 @@ public partial class Player : MonoBehaviour
     }
 
     void PowerUp() {
-        score += enemyMax;
+        score += 50;
         DestroyObject(Instantiate(plPupEffectPfb, transform.position, Quaternion.identity, transform), 3.0f);
         PlaySE(0);
         if (level < 2){
