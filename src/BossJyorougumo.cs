@@ -119,7 +119,7 @@ public class BossJyorougumo : EnemyBase
                         StartCoroutine("kumo");
                         break;
                     case 2:
-                        StartCoroutine("part3");
+                        StartCoroutine("laser");
                         break;
                 }
 
@@ -167,7 +167,7 @@ public class BossJyorougumo : EnemyBase
         turn = 0;
     }
 
-    IEnumerator part3()
+    IEnumerator laser()
     {
         kumoLaser.transform.position = transform.position + new Vector3(0, -3, 0);
         kumoLaser.SetActive(true);

@@ -49,9 +49,9 @@ public class Config : MonoBehaviour
     public void Exit()
     {
         // iniファイル保存
-        string folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/evmera/shinobu.ini";
-        WritePrivateProfileString("ShinobuChan", "BGM", Player.bgmVolume.ToString(), folderPath);
-        WritePrivateProfileString("ShinobuChan", "SE", Player.seVolume.ToString(), folderPath);
+        string iniFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/evmera/shinobu.ini";
+        WritePrivateProfileString("ShinobuChan", "BGM", Player.bgmVolume.ToString(), iniFilePath);
+        WritePrivateProfileString("ShinobuChan", "SE", Player.seVolume.ToString(), iniFilePath);
 
         Title.beforeConfigFlag = true;
         SceneManager.LoadScene("Title");

@@ -29,7 +29,7 @@ public class EnemyBase : UnityEngine.MonoBehaviour {
 	/// <summary>
 	/// Countdown between bomb damage ticks.
 	/// </summary>
-	private float ujobt;
+	private float bombTickTimer;
 	/// <summary>
 	/// Time after which the next laser stay tick may land.
 	/// </summary>
@@ -47,21 +47,21 @@ public class EnemyBase : UnityEngine.MonoBehaviour {
 		appeared = false;
 		isBoss = _isboss;
 		dying = false;
-		ujobt = 0.0f;
+		bombTickTimer = 0.0f;
 		notDelete = false;
 		damageTime = 0.0f;
 	}
 	public void UpdateJob()
 	{
 		// While the bomb is active, deals 1 damage every 0.16 s, skipping the screen-out check;
-		// ujobt starts at 0, so the first tick lands on the first bomb frame.
+		// bombTickTimer starts at 0, so the first tick lands on the first bomb frame.
 		if(Player.instance.isBomber && !isInvinsible && !isNotReady)
 		{
-			ujobt -= UnityEngine.Time.deltaTime;
-			if(ujobt < 0)
+			bombTickTimer -= UnityEngine.Time.deltaTime;
+			if(bombTickTimer < 0)
 			{
 				Damage(1);
-				ujobt = 0.16f;
+				bombTickTimer = 0.16f;
 			}
 			return;
 		}

@@ -26,13 +26,13 @@ public class FlyKarakasa : EnemyBase
 	private void Setting()
 	{
 		this.turn++;
-		int num = UnityEngine.Random.Range(0, 4);
+		int corner = UnityEngine.Random.Range(0, 4);
 		Vector3 pos = default(Vector3);
 		if (this.turn < 3)
 		{
 			float d = UnityEngine.Random.Range(-1f, 1f);
 			float d2 = UnityEngine.Random.Range(-1f, 1f);
-			switch (num)
+			switch (corner)
 			{
 			case 0:
 				pos.x = -10.5f + d;

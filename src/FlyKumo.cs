@@ -15,15 +15,15 @@ public class FlyKumo : EnemyBase
 	{
 		this.tx = -1f;
 		this.ty = -1f;
-		float num;
+		float x;
 		Vector3 position = Player.instance.transform.position;
 		if (position.x > 0f)
 		{
-			num = -13f;
+			x = -13f;
 		}
 		else
 		{
-			num = 13f;
+			x = 13f;
 		}
 		float y;
 		if (position.y > 0f)
@@ -34,7 +34,7 @@ public class FlyKumo : EnemyBase
 		{
 			y = 8f;
 		}
-		this.transform.position = new Vector3(num, y, 0f);
+		this.transform.position = new Vector3(x, y, 0f);
 		this.rb2d = base.GetComponent<Rigidbody2D>();
 		this.stopTimer = 0f;
 		this.moveStart = false;

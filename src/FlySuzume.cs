@@ -6,13 +6,13 @@ public class FlySuzume : EnemyBase
 
 	private float tm;
 	private float nexttm;
-	private bool flag;
+	private bool leaving;
 	private Rigidbody2D rb2d;
 
 	private void Start()
 	{
 		this.tm = 0f;
-		this.flag = false;
+		this.leaving = false;
 		this.nexttm = 0.75f;
 		float x;
 		if (Player.instance.transform.position.x < 0f)
@@ -29,28 +29,28 @@ public class FlySuzume : EnemyBase
 
 	private void Update()
 	{
-		bool flag = false;
+		bool fired = false;
 		this.tm += Time.deltaTime;
 		if (this.tm > this.nexttm)
 		{
 			this.nexttm += 1f;
 			this.Shot(Vector2.down);
-			flag = true;
+			fired = true;
 		}
 		if (Player.instance.isDeath || this.tm > 8f)
 		{
-			this.flag = true;
+			this.leaving = true;
 			this.rb2d.velocity = new Vector2(0f, -8f);
 			this.transform.localRotation = Quaternion.identity;
 		}
-		if (this.flag)
+		if (this.leaving)
 		{
 			base.UpdateJob();
 		}
 		else
 		{
 			this.transform.localRotation = Quaternion.Euler(0f, Mathf.Sin(this.tm * 10f) * 25f, 0f);
-			if (flag)
+			if (fired)
 			{
 				Vector3 a = this.rb2d.velocity.normalized;
 				this.rb2d.velocity = (a + (Player.instance.transform.position - this.transform.position).normalized) * 4f;

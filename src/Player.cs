@@ -102,7 +102,7 @@ public partial class Player : MonoBehaviour
     public GameObject[] enBulletPool;
     public GameObject enBulletPfb;
     const int bulletPoolSize = 30;
-    float enbspd;
+    float enBulletSpeed;
     float sightAnimTimer;
 
     [DllImport("kernel32.dll")]
@@ -609,7 +609,7 @@ public partial class Player : MonoBehaviour
                 var o = enBulletPool[i];
                 o.SetActive(true);
                 o.transform.position = pos;
-                o.GetComponent<Rigidbody2D>().velocity = vec.normalized * enbspd;
+                o.GetComponent<Rigidbody2D>().velocity = vec.normalized * enBulletSpeed;
                 break;
             }
         }
@@ -737,8 +737,8 @@ public partial class Player : MonoBehaviour
     }
 
     void UpdateDifficulty() {
-        enbspd = 6.0f + 0.2f * difficulty;
-        if (enbspd > 12f) enbspd = 12f;
+        enBulletSpeed = 6.0f + 0.2f * difficulty;
+        if (enBulletSpeed > 12f) enBulletSpeed = 12f;
         enemyInterval = 1.2f - 0.01f * difficulty;
         if (enemyInterval < 0.25f) enemyInterval = 0.25f;
     }
