@@ -24,6 +24,8 @@ static class Frames
 	}
 
 	public static string Home;
+	// The INI file under that home.
+	public static string Ini => Path.Combine(Home, "Documents/evmera/shinobu.ini");
 
 	// Loads one of the example's scenes, with a new home folder (and its Documents) for the INI file.
 	public static void Scene(string name)

@@ -183,7 +183,7 @@ public class GameTests
 	public void HitsCostALevelThenALifeUntilGameOverSavesTheHiScoreAndF2MakesTheShipInvincible()
 	{
 		Frames.Scene("Game");
-		Directory.CreateDirectory(Path.Combine(Frames.Home, "Documents", "evmera")); // made by Title, which comes first in the game
+		Directory.CreateDirectory(Path.GetDirectoryName(Frames.Ini)); // made by Title, which comes first in the game
 		Player.hiscore = 0;
 		Frames.Run(160, "Fire1");
 		Player.level = 1;
@@ -198,7 +198,7 @@ public class GameTests
 		for (int i = 0; i < 1800 && Player.left > 0; i++) Frames.Run(1, i % 2 == 0 ? "F1" : "Fire1");
 		Frames.Run(70);
 		Assert.Contains("GameOver: GAME OVER", Program.State());
-		Assert.Contains($"HISCORE={Player.score}", File.ReadAllText(Path.Combine(Frames.Home, "Documents/evmera/shinobu.ini")));
+		Assert.Contains($"HISCORE={Player.score}", File.ReadAllText(Frames.Ini));
 		Frames.Run(1, "Fire2");
 		Frames.Run(1);
 		Assert.Equal($"Title | HiScore: {Player.score:D8}", Program.State());

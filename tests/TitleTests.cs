@@ -9,7 +9,6 @@ using Xunit;
 
 public class TitleTests
 {
-	static string Ini => Path.Combine(Frames.Home, "Documents/evmera/shinobu.ini");
 	static GameObject Obj(string name) => Host.Scene<Transform>().First(t => t.name == name).gameObject;
 	static string Shown() => string.Join(",", Host.Scene<SkinnedMeshRenderer>().Where(r => r.gameObject.activeSelf).Select(r => r.name));
 
@@ -20,13 +19,13 @@ public class TitleTests
 		Frames.Scene("Title");
 		Frames.Run(1);
 		Assert.Equal(("Title | HiScore: 00000000", 1f, 1f), (Program.State(), Player.bgmVolume, Player.seVolume));
-		File.WriteAllText(Ini, "[ShinobuChan]\nBGM=0.25\nHISCORE=1234\n");
+		File.WriteAllText(Frames.Ini, "[ShinobuChan]\nBGM=0.25\nHISCORE=1234\n");
 		Host.Load("Title");
 		Frames.Run(1);
 		Assert.Equal(("Title | HiScore: 00001234", 0.25f, 1f), (Program.State(), Player.bgmVolume, Player.seVolume));
 		Assert.Equal("Play", EventSystem.current.currentSelectedGameObject.name);
 		// Text that does not parse stops Start before the score is shown; the error is logged and the frames go on.
-		File.WriteAllText(Ini, "[ShinobuChan]\nBGM=loud\n");
+		File.WriteAllText(Frames.Ini, "[ShinobuChan]\nBGM=loud\n");
 		var (stderr, log) = (Console.Error, new StringWriter());
 		Console.SetError(log);
 		Host.Load("Title");
@@ -34,7 +33,7 @@ public class TitleTests
 		Console.SetError(stderr);
 		Assert.Equal(("Title | HiScore: ", true), (Program.State(), log.ToString().Contains("FormatException")));
 		// With no file, the defaults parse where the decimal separator is a comma.
-		File.Delete(Ini);
+		File.Delete(Frames.Ini);
 		var culture = CultureInfo.CurrentCulture;
 		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
 		Host.Load("Title");
@@ -122,8 +121,8 @@ public class TitleTests
 	public void ExitWritesVolumesToTheIniAndTitleKeepsThemWithoutReading()
 	{
 		Frames.SaveVolumesOnConfig();
-		Assert.Equal(("Title | HiScore: 00000000", "[ShinobuChan]\nBGM=0.25\nSE=0.5\n"), (Program.State(), File.ReadAllText(Ini)));
-		File.Delete(Ini);
+		Assert.Equal(("Title | HiScore: 00000000", "[ShinobuChan]\nBGM=0.25\nSE=0.5\n"), (Program.State(), File.ReadAllText(Frames.Ini)));
+		File.Delete(Frames.Ini);
 		Frames.Run(1);
 		Assert.Equal((0.25f, 0.5f, false), (Player.bgmVolume, Player.seVolume, Title.beforeConfigFlag));
 	}

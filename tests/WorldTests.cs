@@ -176,7 +176,7 @@ public class WorldTests
 		Assert.True(boss == null);
 		Assert.Contains("TaikenLabel: 体験版", Program.State());
 		Assert.Contains("GameOver", Program.State());
-		Assert.Contains("HISCORE=" + Player.score, File.ReadAllText(Path.Combine(Frames.Home, "Documents/evmera/shinobu.ini")));
+		Assert.Contains("HISCORE=" + Player.score, File.ReadAllText(Frames.Ini));
 	}
 
 	[Fact]
